@@ -99,6 +99,7 @@ public class GameManager : MonoBehaviour {
 
 	void OnPromptedForRating()
 	{
+		ratingMsg=1;
 		msgOne.SetActive(true);
 		msgTwo.SetActive(false);
 		msgThree.SetActive(false);
@@ -108,8 +109,7 @@ public class GameManager : MonoBehaviour {
 
 	/// <summary>
 	/// ratingMsg steps through the panels: 1 is the first question, 2 comes after yes, 3 after no.
-	/// A second no declines, and yes from 2 or 3 goes on to rate. Nothing shown sets it back to 1,
-	/// so a later prompt can start at step 2 or 3 while panel 1 is displayed.
+	/// A second no declines, and yes from 2 or 3 goes on to rate. Each prompt starts again at 1.
 	/// </summary>
 	public void RatingNo(){
 		MainDriver.Instance.gameSound.PlayButtonSound();
@@ -325,11 +325,13 @@ public class GameManager : MonoBehaviour {
 		StopCoroutine(ShowRevivePanel());
 
 		revivePanel.SetActive(false);
-		// If no video is ready, the panel has already closed and nothing else happens, so no
-		// revive and no game-over follows from here.
+		// If no video is ready, the game ends as it does on cancel.
 		if(HZIncentivizedAd.IsAvailable()){
 			GameData.isForRevive = true;
 			HZIncentivizedAd.Show();
+		}
+		else{
+			PlayerDied();
 		}
 	}
 

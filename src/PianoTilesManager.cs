@@ -75,7 +75,7 @@ public class PianoTilesManager : MonoBehaviour
         {
             allTiles[numberTilesToBeMoved[i]].GetComponent<PianoTile>().MoveTileDown();
         }
-        for (int j = 0; j < downTiles.Count; j++)
+        for (int j = downTiles.Count - 1; j >= 0; j--)
         {
             allTiles[downTiles[j]].GetComponent<PianoTile>().MoveTileUp();
         }
@@ -136,6 +136,7 @@ public class PianoTilesManager : MonoBehaviour
     void GameResumed()
     {
         upTiles.Clear();
+        downTiles.Clear();
         for (int i = 0; i < (allTiles.Length); i++)
         {
             upTiles.Add(i);

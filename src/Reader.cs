@@ -10,7 +10,7 @@ public class Reader
     public List<string[]> allSongsSequences;
     public List<Song> SongsDataList;
     public List<string> AllQuests;
-    string sequenceFile = "AllSequence.txt";
+    string sequenceFile = "AllSequence";
     string allSongsFile = "SongList";
     string questFile = "AllQuestXml"; 
     private Reader()

@@ -1,0 +1,54 @@
+// Stand-in for the Heyzap ad service: no ads are fetched or shown. Fetch makes one rewarded video
+// available, Show plays it to the listener and uses it up; an interstitial is only printed.
+using UnityEngine;
+
+namespace Heyzap
+{
+	public static class HZIncentivizedAd
+	{
+		public delegate void AdDisplayListener(string adState, string adTag);
+
+		static AdDisplayListener listener;
+		static bool available;
+
+		internal static void Reset()
+		{
+			listener = null;
+			available = false;
+		}
+
+		public static void Fetch()
+		{
+			available = true;
+		}
+
+		public static bool IsAvailable()
+		{
+			return available;
+		}
+
+		public static void SetDisplayListener(AdDisplayListener displayListener)
+		{
+			listener = displayListener;
+		}
+
+		public static void Show()
+		{
+			if (!available)
+				return;
+			available = false;
+			Engine.Print("[ad] rewarded video");
+			foreach (string state in new[] { "show", "incentivized_result_complete", "hide" })
+				if (listener != null)
+					listener(state, null);
+		}
+	}
+
+	public static class HZInterstitialAd
+	{
+		public static void Show()
+		{
+			Engine.Print("[ad] interstitial");
+		}
+	}
+}
