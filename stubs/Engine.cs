@@ -234,8 +234,7 @@ namespace UnityEngine
 				return false;
 			try
 			{
-				if (method.Invoke(mb, args) is IEnumerator steps && name == "Start")
-					Start(mb, steps);
+				method.Invoke(mb, args);
 			}
 			catch (TargetInvocationException e)
 			{

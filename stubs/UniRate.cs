@@ -1,6 +1,5 @@
 // Stand-in for UniRate, the rating-prompt plug-in: not its code. It counts the events the game
 // logs and, after a few, asks for a rating while the player has neither rated nor declined.
-using System;
 using UnityEngine;
 using UniRateSpace;
 

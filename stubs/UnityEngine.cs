@@ -69,11 +69,6 @@ namespace UnityEngine
 		{
 			return base.GetHashCode();
 		}
-
-		public override string ToString()
-		{
-			return name;
-		}
 	}
 
 	public sealed class GameObject : Object
@@ -278,7 +273,7 @@ namespace UnityEngine
 			}
 		}
 
-		public Transform parent { get { return parentTransform; } set { SetParent(value, true); } }
+		public Transform parent { get { return parentTransform; } }
 
 		public Transform root { get { return parent == null ? this : parent.root; } }
 

@@ -59,6 +59,11 @@ public sealed class GameRun : IDisposable
 		return Output.Count(l => l.StartsWith(prefix));
 	}
 
+	public static int SongLength(int song)
+	{
+		return Reader.Instance.allSongsSequences[song - 1].Length;
+	}
+
 	public static T Find<T>() where T : Component
 	{
 		return Object.FindObjectsOfType<T>().First();
@@ -143,5 +148,6 @@ public sealed class GameRun : IDisposable
 	{
 		Engine.Reset();
 		Engine.Output = Console.WriteLine;
+		Directory.Delete(Application.persistentDataPath, true);
 	}
 }

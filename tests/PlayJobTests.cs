@@ -6,11 +6,6 @@ using Prefs = PreviewLabs.PlayerPrefs;
 /// <summary>The jobs of the Play screen, each started from scene 0.</summary>
 public class PlayJobTests
 {
-	static int Length(int song)
-	{
-		return Reader.Instance.allSongsSequences[song - 1].Length;
-	}
-
 	/// <summary>Level 1 with five song diamonds: one more diamond on song 1 levels up.</summary>
 	static GameRun LevelUp()
 	{
@@ -21,7 +16,7 @@ public class PlayJobTests
 			Prefs.SetInt(Constants.KEY_GAMES_COUNT, 2);
 		});
 		game.PlaySong(1);
-		game.Lose(Length(1) / 3);
+		game.Lose(GameRun.SongLength(1) / 3);
 		return game;
 	}
 
@@ -37,7 +32,7 @@ public class PlayJobTests
 			game.Do("wait 0.6");
 			Assert.Single(PianoTilesManager.downTiles);
 			Assert.True(PianoTilesManager.downTiles[0] >= 4);
-			int third = Length(1) / 3;
+			int third = GameRun.SongLength(1) / 3;
 			game.Bounce(third - 1);
 			var song = Reader.Instance.allSongsSequences[0].Take(third).Select(n => "[sound] note" + n);
 			Assert.Equal(song, game.Output.Where(l => l.StartsWith("[sound] note")));
@@ -59,7 +54,7 @@ public class PlayJobTests
 			game.Do("tap 100 300");
 			game.FallThrough();
 			int score = int.Parse(GameRun.Find<GameManager>().gameScore.text);
-			Assert.Contains("reviveInfo: " + (Length(1) - score) + " MORE REQUIRED FOR", game.Show("revivePanel"));
+			Assert.Contains("reviveInfo: " + (GameRun.SongLength(1) - score) + " MORE REQUIRED FOR", game.Show("revivePanel"));
 			game.Do("press GameManager ReviveGame", "wait 0.1");
 			Assert.True(game.Printed("[ad] rewarded video"));
 			Assert.Null(GameRun.Active("revivePanel"));
@@ -79,7 +74,7 @@ public class PlayJobTests
 		{
 			var manager = GameRun.Find<GameManager>();
 			int score = int.Parse(manager.finalScore.text);
-			Assert.True(score >= Length(1) / 3 && score < 2 * Length(1) / 3);
+			Assert.True(score >= GameRun.SongLength(1) / 3 && score < 2 * GameRun.SongLength(1) / 3);
 			Assert.Equal("BEST " + score, manager.bestScore.text);
 			Assert.Equal(6, Prefs.GetInt("DmndCnt", 0));
 			Assert.Equal(6, Prefs.GetInt("SongsDmnd", 0));
@@ -107,7 +102,7 @@ public class PlayJobTests
 		{
 			game.PlaySong(1);
 			game.Do("tap 100 300");
-			game.Bounce(Length(1));
+			game.Bounce(GameRun.SongLength(1));
 			Assert.Contains("threeDmndMsg: 3 DIAMONDS", game.Show());
 			game.FallThrough();
 			game.Do("press GameManager CancelRevive", "wait 1");

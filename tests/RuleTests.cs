@@ -8,18 +8,13 @@ using Prefs = PreviewLabs.PlayerPrefs;
 /// <summary>The rules that the jobs rest on, through the same scenes and commands.</summary>
 public class RuleTests
 {
-	static int Length(int song)
-	{
-		return Reader.Instance.allSongsSequences[song - 1].Length;
-	}
-
 	[Fact]
 	public void DiamondsOnASongAddOnlyTheImprovement()
 	{
 		using (var game = new GameRun())
 		{
 			game.PlaySong(1);
-			game.Lose(Length(1) / 3);
+			game.Lose(GameRun.SongLength(1) / 3);
 			Assert.Equal(1, Prefs.GetInt("DmndCnt", 0));
 			game.Do("press GameManager RetryLevel");
 			game.Lose();
@@ -27,7 +22,7 @@ public class RuleTests
 			Assert.Equal(1, Prefs.GetInt("DmndCnt", 0));
 			Assert.Equal(1, Prefs.GetInt(Utility.KeyForEarnedDiamondsOnSong(1), 0));
 			game.Do("press GameManager RetryLevel");
-			game.Lose(2 * Length(1) / 3);
+			game.Lose(2 * GameRun.SongLength(1) / 3);
 			Assert.Equal(2, Prefs.GetInt("DmndCnt", 0));
 			Assert.Equal(2, Prefs.GetInt("SongsDmnd", 0));
 			Assert.Equal(2, Prefs.GetInt(Utility.KeyForEarnedDiamondsOnSong(1), 0));
@@ -40,7 +35,7 @@ public class RuleTests
 		using (var game = new GameRun())
 		{
 			game.PlaySong(3);
-			game.Lose(Length(3));
+			game.Lose(GameRun.SongLength(3));
 			Assert.Equal(3, Prefs.GetInt("DmndCnt", 0));
 			Assert.Contains("retryBtn: RETRY", game.Show("gameOverMenu"));
 			Assert.DoesNotContain("NEXT", game.Show("gameOverMenu"));
