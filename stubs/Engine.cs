@@ -284,7 +284,7 @@ namespace UnityEngine
 
 		internal static void CancelInvoke(MonoBehaviour owner, string method)
 		{
-			invocations.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
+			invocations.RemoveAll(i => i.owner == owner && i.method == method);
 		}
 
 		internal static bool IsInvoking(MonoBehaviour owner, string method)

@@ -233,11 +233,6 @@ namespace UnityEngine
 			Engine.Invoke(this, methodName, time, repeatRate);
 		}
 
-		public void CancelInvoke()
-		{
-			Engine.CancelInvoke(this, null);
-		}
-
 		public void CancelInvoke(string methodName)
 		{
 			Engine.CancelInvoke(this, methodName);
@@ -454,8 +449,6 @@ namespace UnityEngine
 	public static class Time
 	{
 		public const float deltaTime = 1f / 60f;
-
-		public static float time { get { return (float)Engine.time; } }
 	}
 
 	public static class Screen
