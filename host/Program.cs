@@ -15,15 +15,15 @@ using Object = UnityEngine.Object;
 ///   press NAME METHOD [NUMBER]   presses a button on the active object or component NAME
 ///   wait SECONDS                 runs frames for that long
 ///   show [NAME]                  prints the active texts, and where the tiles and the ball are
-/// Saved progress goes to the folder given as the first argument, or in PIANO_BALL_SAVES.
+/// Saved progress goes to the folder given as the first argument, or in GAME_SAVES.
 /// </summary>
 public static class Program
 {
 	public static void Main(string[] args)
 	{
 		Application.persistentDataPath = args.Length > 0 ? args[0]
-			: Environment.GetEnvironmentVariable("PIANO_BALL_SAVES")
-			?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "PianoBall");
+			: Environment.GetEnvironmentVariable("GAME_SAVES")
+			?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "GameSaves");
 		Scenes.Start();
 		string line;
 		while ((line = Console.ReadLine()) != null && line.Trim() != "quit")

@@ -88,8 +88,8 @@ public class MainDriver : MonoBehaviour {
 	}
 
 	public void ShareUniversal(int score){
-		string text = "I scored " + score + " in Piano Ball! Can you beat me?";
-		Application.OpenURL("mailto:?subject=" + WWW.EscapeURL("Piano Ball") + "&body=" + WWW.EscapeURL(text));
+		string text = "I scored " + score + "! Can you beat me?";
+		Application.OpenURL("mailto:?subject=" + WWW.EscapeURL("My score") + "&body=" + WWW.EscapeURL(text));
 		if(!questChecker.ACHIV_SHARE_SCORE){
 			PlayerPrefs.SetBool("ACHIEVEMENT_ID_SHARE_SCORE", true);
 			questChecker.UpdateQuestStatus();
@@ -106,6 +106,6 @@ public class MainDriver : MonoBehaviour {
 	}
 
 	public void FacbookInviteFrnds(){
-		FB.AppRequest("Come and play Piano Ball with me!", "Invite friends");
+		FB.AppRequest("Come and play piano with me!", "Invite friends");
 	}
 }

@@ -11,7 +11,7 @@ namespace UniRateSpace
 public class UniRate : MonoBehaviour
 {
 	const int EventsUntilPrompt = 3;
-	const string StoreUrl = "market://details?id=com.example.pianoball";
+	const string StoreUrl = "market://details?id=com.example.game";
 
 	static UniRate instance;
 	int events;

@@ -21,7 +21,7 @@ public sealed class GameRun : IDisposable
 	{
 		Engine.Reset();
 		UnityEngine.Random.InitState(3);
-		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "pianoball-tests", Guid.NewGuid().ToString("N"));
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Engine.Output = Output.Add;
 		if (saved != null)
 			saved();

@@ -187,7 +187,7 @@ public class PlayJobTests
 			game.PlaySong(1);
 			game.Lose();
 			game.Do("press GameManager ShareScore");
-			Assert.True(game.Printed("[open] mailto:?subject=Piano+Ball&body=I+scored+" + GameRun.Find<GameManager>().finalScore.text + "+in+Piano+Ball"));
+			Assert.True(game.Printed("[open] mailto:?subject=My+score&body=I+scored+" + GameRun.Find<GameManager>().finalScore.text + "!"));
 			Assert.True(game.Printed("[services] achievement " + Constants.QUEST_SHARE_SCORE + " 100%"));
 			Assert.True(MainDriver.Instance.questChecker.ACHIV_SHARE_SCORE);
 		}
