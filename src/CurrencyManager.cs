@@ -199,7 +199,7 @@ public class CurrencyManager : MonoBehaviour {
     /// </summary>
     void AwardVideoGift()
     {
-        totalMusicNotes += 2;
+        totalMusicNotes = PlayerPrefs.GetInt("NotesCnt", 0) + 2;
         PlayerPrefs.SetInt("NotesCnt", totalMusicNotes);
         notesCount.text = totalMusicNotes.ToString();
         notesStatusInside.text = notesCount.text;
@@ -281,6 +281,9 @@ public class CurrencyManager : MonoBehaviour {
                 break;
         }
 
+        totalMusicNotes = PlayerPrefs.GetInt("NotesCnt", 0);
+        totalDiamonds = PlayerPrefs.GetInt("DmndCnt", 0);
+
         if (totalMusicNotes >= notesNeeded)
         {
             // Cancels the pending hide so that repeated taps each show their message for a full
@@ -337,7 +340,7 @@ public class CurrencyManager : MonoBehaviour {
         notesPanelInfo.text = "+ " + picMusicNotes;
         notesPanelInfo.gameObject.SetActive(true);
 		
-		totalMusicNotes += picMusicNotes;
+		totalMusicNotes = PlayerPrefs.GetInt ("NotesCnt", 0) + picMusicNotes;
 		PlayerPrefs.SetInt ("NotesCnt", totalMusicNotes);
 		notesCount.text = totalMusicNotes.ToString ();
         notesStatusInside.text = notesCount.text;
@@ -388,7 +391,7 @@ public class CurrencyManager : MonoBehaviour {
         notesPanelInfo.text = "+ " + picMusicNotes;
         notesPanelInfo.gameObject.SetActive(true);
 
-        totalMusicNotes += picMusicNotes;
+        totalMusicNotes = PlayerPrefs.GetInt("NotesCnt", 0) + picMusicNotes;
         PlayerPrefs.SetInt("NotesCnt", totalMusicNotes);
         notesCount.text = totalMusicNotes.ToString();
         notesStatusInside.text = notesCount.text;

@@ -194,15 +194,21 @@ public class PlayJobTests
 	}
 
 	[Fact]
-	public void TheGameOverGiftButtonGivesTheFreeGift()
+	public void TheGameOverShopAndGiftAddToTheTotalsWonInThatGame()
 	{
-		using (var game = new GameRun())
+		using (var game = new GameRun(() => Prefs.SetInt("NotesCnt", 100)))
 		{
-			game.PlaySong(1);
-			game.Lose();
+			game.Do("press HomeMenuManager PlayGame", "wait 0.1");
+			game.Lose(GameRun.SongLength(1) / 3);
+			int notes = Prefs.GetInt("NotesCnt", 0), diamonds = Prefs.GetInt("DmndCnt", 0);
+			Assert.True(notes > 100 && diamonds == 1);
 			Assert.Contains("giftButton: FREE GIFT", game.Show("gameOverMenu"));
-			game.Do("press GameManager FreeGiftGO");
-			Assert.Equal(2, Prefs.GetInt("NotesCnt", 0));
+			game.Do("press GameManager ShowCollectionInfo 1", "press CurrencyManager BuyDiamonds 1", "press GameManager FreeGiftGO");
+			Assert.Equal(notes - 100 + 2, Prefs.GetInt("NotesCnt", 0));
+			Assert.Equal(diamonds + 2, Prefs.GetInt("DmndCnt", 0));
+			string shown = game.Show("Currency");
+			Assert.Contains("notesCount: " + (notes - 100 + 2), shown);
+			Assert.Contains("diamondCount: " + (diamonds + 2), shown);
 			Assert.True(Prefs.GetString("GiftTime", "") != "");
 			Assert.DoesNotContain("giftButton", game.Show("gameOverMenu"));
 		}
