@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
+using System.Globalization;
 using UnityEngine.SceneManagement;
 using TMPro;
 using Heyzap;
@@ -147,9 +148,9 @@ public class CurrencyManager : MonoBehaviour {
 
             waitPanel.SetActive(true);
 
-            // This parses the string written by DateTime.ToString() in the current culture. A
-            // culture change between sessions can make the parse fail or misread the date.
-            lastGiftTime = DateTime.Parse(PlayerPrefs.GetString("GiftTime", string.Empty));
+            // The claim time is written and read in the invariant culture, so a change of device
+            // language or region between sessions reads the same date.
+            lastGiftTime = DateTime.Parse(PlayerPrefs.GetString("GiftTime", string.Empty), CultureInfo.InvariantCulture);
             nextGiftTime = lastGiftTime.AddMinutes(10f);
           
             // If ten minutes have already passed since the last claim, the gift is offered now and
@@ -227,11 +228,11 @@ public class CurrencyManager : MonoBehaviour {
         // flicker between values.
         timer.text = string.Format("{0:00}:{1:00}", (nextGiftTime - DateTime.Parse(DateTime.Now.ToString())).Minutes, (nextGiftTime - DateTime.Parse(DateTime.Now.ToString())).Seconds);
 
-        // The gift opens only when the remaining span reads exactly 0 h 0 m 0 s on a one-second
-        // tick.
-        if ((nextGiftTime - DateTime.Now).Minutes == 0 && (nextGiftTime - DateTime.Now).Hours == 0)
+        // The gift opens on the first tick once less than a second remains, also when no tick
+        // landed near the end because the app was in the background.
+        if ((nextGiftTime - DateTime.Now).Minutes <= 0 && (nextGiftTime - DateTime.Now).Hours <= 0)
         {
-            if ((nextGiftTime - DateTime.Now).Seconds == 0)
+            if ((nextGiftTime - DateTime.Now).Seconds <= 0)
             {
                 Debug.Log("TIme for new free gift");
 
@@ -344,11 +345,11 @@ public class CurrencyManager : MonoBehaviour {
 		PlayerPrefs.SetInt ("NotesCnt", totalMusicNotes);
 		notesCount.text = totalMusicNotes.ToString ();
         notesStatusInside.text = notesCount.text;
-        PlayerPrefs.Flush ();
 		
 		lastGiftTime = DateTime.Now;
-		// This is saved in the current culture's format, which the parse in OnEnable depends on.
-		PlayerPrefs.SetString ("GiftTime", lastGiftTime.ToString ());
+		// This is saved in the invariant culture's format, which the parse in OnEnable reads.
+		PlayerPrefs.SetString ("GiftTime", lastGiftTime.ToString (CultureInfo.InvariantCulture));
+        PlayerPrefs.Flush ();
         nextGiftTime = lastGiftTime.AddMinutes (10f);
 		
 		freeGiftPanel.SetActive (false);
@@ -395,10 +396,10 @@ public class CurrencyManager : MonoBehaviour {
         PlayerPrefs.SetInt("NotesCnt", totalMusicNotes);
         notesCount.text = totalMusicNotes.ToString();
         notesStatusInside.text = notesCount.text;
-        PlayerPrefs.Flush();
 
         lastGiftTime = DateTime.Now;
-        PlayerPrefs.SetString("GiftTime", lastGiftTime.ToString());
+        PlayerPrefs.SetString("GiftTime", lastGiftTime.ToString(CultureInfo.InvariantCulture));
+        PlayerPrefs.Flush();
         nextGiftTime = lastGiftTime.AddMinutes(10f);
 
         freeGiftPanel.SetActive(false);

@@ -46,7 +46,12 @@ public class GameManager : MonoBehaviour {
 			}
 		}
 		if (adState.Equals("incentivized_result_incomplete")) {
-			// The user did not watch the entire video and should not be rewarded.
+			// The user did not watch the entire video and should not be rewarded. A revive video
+			// closed early ends the game instead.
+			if(GameData.isForRevive){
+				GameData.isForRevive=false;
+				GameEventManager.TriggerGameOver();
+			}
 		}
 		if (adState.Equals("show")) {
 			// The ad was displayed successfully.

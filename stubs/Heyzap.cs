@@ -1,5 +1,6 @@
 // Stand-in for the Heyzap ad service: no ads are fetched or shown. Fetch makes one rewarded video
-// available, Show plays it to the listener and uses it up; an interstitial is only printed.
+// available, Show plays it to the listener to its end (or closes it early once closeNextEarly is
+// set) and uses it up; an interstitial is only printed.
 using UnityEngine;
 
 namespace Heyzap
@@ -10,11 +11,13 @@ namespace Heyzap
 
 		static AdDisplayListener listener;
 		static bool available;
+		public static bool closeNextEarly;
 
 		internal static void Reset()
 		{
 			listener = null;
 			available = false;
+			closeNextEarly = false;
 		}
 
 		public static void Fetch()
@@ -38,7 +41,9 @@ namespace Heyzap
 				return;
 			available = false;
 			Engine.Print("[ad] rewarded video");
-			foreach (string state in new[] { "show", "incentivized_result_complete", "hide" })
+			string result = closeNextEarly ? "incentivized_result_incomplete" : "incentivized_result_complete";
+			closeNextEarly = false;
+			foreach (string state in new[] { "show", result, "hide" })
 				if (listener != null)
 					listener(state, null);
 		}

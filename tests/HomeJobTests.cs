@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -171,12 +172,22 @@ public class HomeJobTests
 			Assert.Matches("timer: (10:00|09:5[89])", game.Show("NotesPanel"));
 			Assert.DoesNotContain("FREE GIFT", game.Show("NotesPanel"));
 
-			game.Restart();
-			game.Do("press HomeMenuManager ShowCollectionInfo 0");
-			Assert.NotNull(GameRun.Active("waitPanel"));
-			Assert.Null(GameRun.Active("freeGiftPanel"));
-			game.PlaySong(1);
-			Assert.Null(GameRun.Active("giftButton"));
+			var culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+			try
+			{
+				game.Restart();
+				game.Do("press HomeMenuManager ShowCollectionInfo 0", "wait 1");
+				Assert.NotNull(GameRun.Active("waitPanel"));
+				Assert.Matches("timer: (10:00|09:5[89])", game.Show("NotesPanel"));
+				Assert.Null(GameRun.Active("freeGiftPanel"));
+				game.PlaySong(1);
+				Assert.Null(GameRun.Active("giftButton"));
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
 		}
 	}
 

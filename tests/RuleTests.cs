@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 using Prefs = PreviewLabs.PlayerPrefs;
@@ -93,6 +95,24 @@ public class RuleTests
 	}
 
 	[Fact]
+	public void ClosingTheReviveVideoEarlyEndsTheGameAndALaterVideoIsAGift()
+	{
+		using (var game = new GameRun())
+		{
+			game.PlaySong(1);
+			game.Do("tap 100 300");
+			game.FallThrough();
+			Heyzap.HZIncentivizedAd.closeNextEarly = true;
+			game.Do("press GameManager ReviveGame", "wait 0.6");
+			Assert.NotNull(GameRun.Active("gameOverMenu"));
+			int notes = Prefs.GetInt("NotesCnt", 0);
+			Heyzap.HZIncentivizedAd.Fetch();
+			game.Do("press CurrencyManager GetVideoGift");
+			Assert.Equal(notes + 2, Prefs.GetInt("NotesCnt", 0));
+		}
+	}
+
+	[Fact]
 	public void EachRatingPromptStartsAtTheFirstQuestionUntilDeclined()
 	{
 		using (var game = new GameRun())
@@ -125,16 +145,25 @@ public class RuleTests
 	[Fact]
 	public void TheFreeGiftOpensTenMinutesAfterTheLastClaim()
 	{
-		using (var game = new GameRun(() => Prefs.SetString("GiftTime", DateTime.Now.AddMinutes(-5).ToString())))
+		using (var game = new GameRun(() => Prefs.SetString("GiftTime", DateTime.Now.AddMinutes(-5).ToString(CultureInfo.InvariantCulture))))
 		{
 			game.Do("press HomeMenuManager ShowCollectionInfo 0", "wait 1");
 			Assert.Matches("timer: 0(5:00|4:5[89])", game.Show("NotesPanel"));
 			Assert.Null(GameRun.Active("freeGiftPanel"));
-			Prefs.SetString("GiftTime", DateTime.Now.AddMinutes(-10).AddSeconds(-1).ToString());
+			Prefs.SetString("GiftTime", DateTime.Now.AddMinutes(-10).AddSeconds(-1).ToString(CultureInfo.InvariantCulture));
 			game.PlaySong(1);
 			game.Do("press GameManager ShowCollectionInfo 0");
 			Assert.Contains("freeGiftPanel: FREE GIFT", game.Show("NotesPanel"));
 			Assert.True(GameRun.Find<GameManager>().giftButton.activeSelf);
+
+			// No tick lands in the wait's last seconds while the app is in the background.
+			string gift = DateTime.Now.AddMinutes(-10).AddSeconds(3).ToString(CultureInfo.InvariantCulture);
+			Prefs.SetString("GiftTime", gift);
+			game.Do("press GameManager Home", "wait 0.1", "press HomeMenuManager ShowCollectionInfo 0");
+			Assert.Null(GameRun.Active("freeGiftPanel"));
+			Thread.Sleep(DateTime.Parse(gift, CultureInfo.InvariantCulture).AddMinutes(10).AddSeconds(1.2) - DateTime.Now);
+			game.Do("wait 1");
+			Assert.NotNull(GameRun.Active("freeGiftPanel"));
 		}
 	}
 
