@@ -23,7 +23,7 @@ public class SettingsPanel : MonoBehaviour
 		// Subscribed only while enabled and removed in OnDisable, so a hidden panel never updates
 		// the button or grants diamonds.
 		GameEventManager.FBLogin += ChangeFBStatus;
-		helpPanel.SetActive(value: false);
+		helpPanel.SetActive(false);
 		if (GameData.isSound)
 		{
 			soundStatus.text = "ON";
@@ -84,7 +84,7 @@ public class SettingsPanel : MonoBehaviour
 	public void TutorialShow()
 	{
 		MainDriver.Instance.gameSound.PlayButtonSound();
-		helpPanel.SetActive(value: true);
+		helpPanel.SetActive(true);
 	}
 
 	public void FeedBack()
@@ -93,10 +93,10 @@ public class SettingsPanel : MonoBehaviour
 		{
 			MainDriver.Instance.gameSound.PlayButtonSound();
 		}
-		string text = "support@feedback.example";
-		string text2 = MyEscapeURL("Piano Ball");
-		string text3 = MyEscapeURL("Hi,\r\nHere is my problem description:");
-		Application.OpenURL("mailto:" + text + "?subject=" + text2 + "&body=" + text3);
+		string email = "support@feedback.example";
+		string subject = MyEscapeURL("Piano Ball");
+		string body = MyEscapeURL("Hi,\r\nHere is my problem description:");
+		Application.OpenURL("mailto:" + email + "?subject=" + subject + "&body=" + body);
 	}
 
 	public void FBAction()
@@ -121,7 +121,7 @@ public class SettingsPanel : MonoBehaviour
 	public void CloseHelp()
 	{
 		MainDriver.Instance.gameSound.PlayButtonSound();
-		helpPanel.SetActive(value: false);
+		helpPanel.SetActive(false);
 	}
 
 	private string MyEscapeURL(string url)
@@ -142,9 +142,9 @@ public class SettingsPanel : MonoBehaviour
 			fbStatus.text = "INVITE \n\nFRIENDS";
 			// Adds 10 diamonds for each logged-in event; nothing here records that the reward was
 			// already given.
-			int num = PreviewLabs.PlayerPrefs.GetInt("DmndCnt", 0);
-			num += 10;
-			PreviewLabs.PlayerPrefs.SetInt("DmndCnt", num);
+			int totalDiamonds = PreviewLabs.PlayerPrefs.GetInt("DmndCnt", 0);
+			totalDiamonds += 10;
+			PreviewLabs.PlayerPrefs.SetInt("DmndCnt", totalDiamonds);
 			PreviewLabs.PlayerPrefs.Flush();
 			GameEventManager.TriggerDiamondChange();
 		}

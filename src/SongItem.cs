@@ -43,8 +43,8 @@ public class SongItem : MonoBehaviour
 			string key = Utility.KeyForSongLock(songId);
 			// With no saved flag the song counts as locked, so songs past the level range start
 			// locked until unlocked with diamonds.
-			bool @bool = PreviewLabs.PlayerPrefs.GetBool(key, defaultValue: true);
-			if (@bool)
+			bool isLocked = PreviewLabs.PlayerPrefs.GetBool(key, true);
+			if (isLocked)
 			{
 				if (lockPanel != null)
 				{
@@ -58,17 +58,17 @@ public class SongItem : MonoBehaviour
 						// and id 9 takes the branch above, 9 / 3 = 3.
 						levelReq.text = "LEVEL " + (songId + (3 - songId % 3)) / 3;
 					}
-					lockPanel.gameObject.SetActive(value: true);
+					lockPanel.gameObject.SetActive(true);
 				}
 				if (diamondPanel != null)
 				{
-					diamondPanel.gameObject.SetActive(value: false);
+					diamondPanel.gameObject.SetActive(false);
 				}
 				if (bgImg != null)
 				{
 					bgImg.color = GameData.lockedColor;
 				}
-				playButton.SetActive(value: false);
+				playButton.SetActive(false);
 				// A locked song with a requirement of zero gets no unlock button and only opens
 				// through level progress.
 				if (reqDiamonds > 0)
@@ -77,25 +77,25 @@ public class SongItem : MonoBehaviour
 					{
 						diamondCnt.text = "x " + Reader.Instance.SongsDataList[songId - 1].reqDiamond;
 					}
-					unlockButton.SetActive(value: true);
+					unlockButton.SetActive(true);
 				}
 				else
 				{
-					unlockButton.SetActive(value: false);
+					unlockButton.SetActive(false);
 				}
 			}
 			else
 			{
 				if (lockPanel != null)
 				{
-					lockPanel.gameObject.SetActive(value: false);
+					lockPanel.gameObject.SetActive(false);
 				}
 				if (diamondPanel != null)
 				{
-					diamondPanel.gameObject.SetActive(value: true);
+					diamondPanel.gameObject.SetActive(true);
 				}
-				playButton.SetActive(value: true);
-				unlockButton.SetActive(value: false);
+				playButton.SetActive(true);
+				unlockButton.SetActive(false);
 				if (bgImg != null)
 				{
 					bgImg.color = GameData.unlockedColor;
@@ -106,22 +106,22 @@ public class SongItem : MonoBehaviour
 		{
 			if (lockPanel != null)
 			{
-				lockPanel.gameObject.SetActive(value: false);
+				lockPanel.gameObject.SetActive(false);
 			}
 			if (diamondPanel != null)
 			{
-				diamondPanel.gameObject.SetActive(value: true);
+				diamondPanel.gameObject.SetActive(true);
 			}
-			playButton.SetActive(value: true);
-			unlockButton.SetActive(value: false);
+			playButton.SetActive(true);
+			unlockButton.SetActive(false);
 		}
-		string key2 = Utility.KeyForEarnedDiamondsOnSong(songId);
-		int @int = PreviewLabs.PlayerPrefs.GetInt(key2, 0);
+		string earnedKey = Utility.KeyForEarnedDiamondsOnSong(songId);
+		int earnedDiamonds = PreviewLabs.PlayerPrefs.GetInt(earnedKey, 0);
 		for (int i = 0; i < diamondArray.Length; i++)
 		{
 			// The saved count lights that many slots in order; a count above the array length
 			// lights them all, and zero or less leaves them all grey.
-			if (i < @int)
+			if (i < earnedDiamonds)
 			{
 				diamondArray[i].color = GameData.dianomdColor;
 			}
@@ -148,42 +148,42 @@ public class SongItem : MonoBehaviour
 	{
 		Debug.Log("UnlockButton button " + songId);
 		MainDriver.Instance.gameSound.PlayButtonSound();
-		int num = PreviewLabs.PlayerPrefs.GetInt("DmndCnt", 0);
+		int totalDiamonds = PreviewLabs.PlayerPrefs.GetInt("DmndCnt", 0);
 		// Diamonds are spent only when the balance covers the price, so the count never goes below
 		// zero here; otherwise nothing happens.
-		if (num >= reqDiamonds)
+		if (totalDiamonds >= reqDiamonds)
 		{
-			num -= reqDiamonds;
-			PreviewLabs.PlayerPrefs.SetInt("DmndCnt", num);
+			totalDiamonds -= reqDiamonds;
+			PreviewLabs.PlayerPrefs.SetInt("DmndCnt", totalDiamonds);
 			GameEventManager.TriggerDiamondChange();
 			string key = Utility.KeyForSongLock(songId);
 			PreviewLabs.PlayerPrefs.SetBool(key, false);
 			if (lockPanel != null)
 			{
-				lockPanel.gameObject.SetActive(value: false);
+				lockPanel.gameObject.SetActive(false);
 			}
 			if (diamondPanel != null)
 			{
-				diamondPanel.gameObject.SetActive(value: true);
+				diamondPanel.gameObject.SetActive(true);
 			}
-			playButton.SetActive(value: true);
-			unlockButton.SetActive(value: false);
+			playButton.SetActive(true);
+			unlockButton.SetActive(false);
 			if (bgImg != null)
 			{
 				bgImg.color = GameData.unlockedColor;
 			}
 			// Counts every purchase, and the achievement checks below only match the exact counts
 			// 1 and 3.
-			int num2 = PreviewLabs.PlayerPrefs.GetInt("BuySong", 0);
-			num2++;
-			PreviewLabs.PlayerPrefs.SetInt("BuySong", num2);
-			if (!MainDriver.Instance.questChecker.ACHIV_PURCHASE_SONGS_3 && num2 == 3)
+			int purchasedSongs = PreviewLabs.PlayerPrefs.GetInt("BuySong", 0);
+			purchasedSongs++;
+			PreviewLabs.PlayerPrefs.SetInt("BuySong", purchasedSongs);
+			if (!MainDriver.Instance.questChecker.ACHIV_PURCHASE_SONGS_3 && purchasedSongs == 3)
 			{
 				PreviewLabs.PlayerPrefs.SetBool("ACHIEVEMENT_ID_PURCHASE_SONGS_3", true);
 				MainDriver.Instance.questChecker.UpdateQuestStatus();
 				MainDriver.Instance.PostAchievement("ACHIEVEMENT_ID_PURCHASE_SONGS_3");
 			}
-			else if (!MainDriver.Instance.questChecker.ACHIV_PURCHASE_SONGS_1 && num2 == 1)
+			else if (!MainDriver.Instance.questChecker.ACHIV_PURCHASE_SONGS_1 && purchasedSongs == 1)
 			{
 				PreviewLabs.PlayerPrefs.SetBool("ACHIEVEMENT_ID_PURCHASE_SONGS_1", true);
 				MainDriver.Instance.questChecker.UpdateQuestStatus();
