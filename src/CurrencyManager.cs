@@ -35,7 +35,6 @@ public class CurrencyManager : MonoBehaviour {
     private DateTime lastGiftTime;
 	private DateTime nextGiftTime;
 
-    private static HZIncentivizedAd.AdDisplayListener lq;
     /// <summary>
     /// Rewards only when GameData.isForGift is set, so ads shown for other purposes never grant
     /// notes here. The flag is cleared before the event fires so a repeated completion callback

@@ -24,8 +24,6 @@ public class GameManager : MonoBehaviour {
 	int notesCountAvailable,notesToBeCompletedInLevel,cntForOneDiamond,cntForTwoDiamond,notesCollectedInGame;
 	bool hideRevivePanel;
 
-	private static HZIncentivizedAd.AdDisplayListener ls;
-
 	/// <summary>
 	/// Only a fully watched video grants anything. GameData.isForRevive or isForGift chooses the
 	/// reward and is cleared so a later video does not grant it again.
@@ -487,7 +485,7 @@ public class GameManager : MonoBehaviour {
 				GameData.gameLevel++;
 				PlayerPrefs.SetInt ("GameLevel", GameData.gameLevel);
 				newLevelReward.SetActive (true);
-				GameObject firework = (GameObject) Instantiate(celebrationGO);
+				GameObject firework = Instantiate(celebrationGO);
 				Destroy(firework,4.0f);
 
 				if(!MainDriver.Instance.questChecker.ACHIV_CLEAR_LEVEL_20 && GameData.gameLevel > 20) {

@@ -49,7 +49,7 @@ public class PianoTilesManager : MonoBehaviour
         // 0 centered at -5 + 0.625 = -4.375, with each next tile 1.25 further right.
         Vector3 tileScale = new Vector3(tempWidth / 8, 1.6f, 1);
         float tileStartPosX = -tempWidth / 2 + tileScale.x / 2;
-        for (int i = 0; i < (allTiles).Length; i++)
+        for (int i = 0; i < allTiles.Length; i++)
         {
             allTiles[i].transform.localScale = tileScale;
             allTiles[i].transform.localPosition = new Vector3(tileStartPosX + i * tileScale.x, initialY, 0);
@@ -123,7 +123,7 @@ public class PianoTilesManager : MonoBehaviour
         totalNoOfBounce = 0;
         upTiles.Clear();
         downTiles.Clear();
-        for (int i = 0; i < (allTiles.Length); i++)
+        for (int i = 0; i < allTiles.Length; i++)
         {
             upTiles.Add(i);
         }
@@ -137,7 +137,7 @@ public class PianoTilesManager : MonoBehaviour
     {
         upTiles.Clear();
         downTiles.Clear();
-        for (int i = 0; i < (allTiles.Length); i++)
+        for (int i = 0; i < allTiles.Length; i++)
         {
             upTiles.Add(i);
         }

@@ -88,7 +88,7 @@ public class Reader
         try
         {
             allSongsSequences.Clear();
-            var srcFile = (Resources.Load(sequenceFile)) as TextAsset;
+            var srcFile = Resources.Load(sequenceFile) as TextAsset;
             StringReader reader = new StringReader(srcFile.text);
             string text = reader.ReadLine();
 
@@ -99,7 +99,7 @@ public class Reader
                     // Each line becomes one sequence of comma-separated values. A blank line
                     // yields a single empty string.
                     string[] values = text.Split(',');
-                    if ((values.Length) >= 0)
+                    if (values.Length >= 0)
                     {
                         allSongsSequences.Add(values);
                     }

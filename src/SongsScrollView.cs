@@ -73,7 +73,7 @@ public class SongsScrollView : MonoBehaviour {
 
 	void InitializeNewItem(string name, int index)
 	{
-		GameObject container = (GameObject)Instantiate (item);
+		GameObject container = Instantiate (item);
 		container.name = name;
 		container.transform.SetParent (gridLayout.transform, false);
 		container.transform.localScale = Vector3.one;
