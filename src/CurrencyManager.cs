@@ -150,7 +150,7 @@ public class CurrencyManager : MonoBehaviour {
             // The claim time is written and read in the invariant culture, so a change of device
             // language or region between sessions reads the same date.
             lastGiftTime = DateTime.Parse(PlayerPrefs.GetString("GiftTime", string.Empty), CultureInfo.InvariantCulture);
-            nextGiftTime = lastGiftTime.AddMinutes(10f);
+            nextGiftTime = lastGiftTime.AddMinutes(Constants.GIFT_TIME_MINUTES);
           
             // If ten minutes have already passed since the last claim, the gift is offered now and
             // no countdown starts.
@@ -170,11 +170,11 @@ public class CurrencyManager : MonoBehaviour {
             }
         }
 
-        int songsCompleted = PlayerPrefs.GetInt("SongsDmnd", 0);
-        // A level is six completed songs, so the bar shows progress within the current level. For
-        // example, 14 songs gives 14 % 6 = 2 and a fill of 2/6, about 0.33.
-        int currentLevelCount = songsCompleted % 6;
-        levlFill.fillAmount = (float)currentLevelCount / 6f;
+        int diamondsEarnedInSongs = PlayerPrefs.GetInt("SongsDmnd", 0);
+        // A level is six diamonds earned in songs, so the bar shows progress within the current
+        // level. For example, 14 diamonds gives 14 % 6 = 2 and a fill of 2/6, about 0.33.
+        int currentLevelCount = diamondsEarnedInSongs % Constants.DIAMONDS_PER_LEVEL;
+        levlFill.fillAmount = (float)currentLevelCount / Constants.DIAMONDS_PER_LEVEL;
     }
 
     void OnDisable()
@@ -199,7 +199,7 @@ public class CurrencyManager : MonoBehaviour {
     /// </summary>
     void AwardVideoGift()
     {
-        totalMusicNotes = PlayerPrefs.GetInt("NotesCnt", 0) + 2;
+        totalMusicNotes = PlayerPrefs.GetInt("NotesCnt", 0) + Constants.FREE_GIFT_MUSIC_NOTES;
         PlayerPrefs.SetInt("NotesCnt", totalMusicNotes);
         notesCount.text = totalMusicNotes.ToString();
         notesStatusInside.text = notesCount.text;
@@ -336,11 +336,10 @@ public class CurrencyManager : MonoBehaviour {
 	{
 		MainDriver.Instance.gameSound.PlayButtonSound ();
 
-		int picMusicNotes = 2 ;
-        notesPanelInfo.text = "+ " + picMusicNotes;
+        notesPanelInfo.text = "+ " + Constants.FREE_GIFT_MUSIC_NOTES;
         notesPanelInfo.gameObject.SetActive(true);
 		
-		totalMusicNotes = PlayerPrefs.GetInt ("NotesCnt", 0) + picMusicNotes;
+		totalMusicNotes = PlayerPrefs.GetInt ("NotesCnt", 0) + Constants.FREE_GIFT_MUSIC_NOTES;
 		PlayerPrefs.SetInt ("NotesCnt", totalMusicNotes);
 		notesCount.text = totalMusicNotes.ToString ();
         notesStatusInside.text = notesCount.text;
@@ -349,7 +348,7 @@ public class CurrencyManager : MonoBehaviour {
 		// This is saved in the invariant culture's format, which the parse in OnEnable reads.
 		PlayerPrefs.SetString ("GiftTime", lastGiftTime.ToString (CultureInfo.InvariantCulture));
         PlayerPrefs.Flush ();
-        nextGiftTime = lastGiftTime.AddMinutes (10f);
+        nextGiftTime = lastGiftTime.AddMinutes (Constants.GIFT_TIME_MINUTES);
 		
 		freeGiftPanel.SetActive (false);
 		if (Application.loadedLevel == 2) {
@@ -386,12 +385,10 @@ public class CurrencyManager : MonoBehaviour {
     /// </summary>
     void AddFreeGiftFromGameOver()
     {
-        int picMusicNotes = 2;
-
-        notesPanelInfo.text = "+ " + picMusicNotes;
+        notesPanelInfo.text = "+ " + Constants.FREE_GIFT_MUSIC_NOTES;
         notesPanelInfo.gameObject.SetActive(true);
 
-        totalMusicNotes = PlayerPrefs.GetInt("NotesCnt", 0) + picMusicNotes;
+        totalMusicNotes = PlayerPrefs.GetInt("NotesCnt", 0) + Constants.FREE_GIFT_MUSIC_NOTES;
         PlayerPrefs.SetInt("NotesCnt", totalMusicNotes);
         notesCount.text = totalMusicNotes.ToString();
         notesStatusInside.text = notesCount.text;
@@ -399,7 +396,7 @@ public class CurrencyManager : MonoBehaviour {
         lastGiftTime = DateTime.Now;
         PlayerPrefs.SetString("GiftTime", lastGiftTime.ToString(CultureInfo.InvariantCulture));
         PlayerPrefs.Flush();
-        nextGiftTime = lastGiftTime.AddMinutes(10f);
+        nextGiftTime = lastGiftTime.AddMinutes(Constants.GIFT_TIME_MINUTES);
 
         freeGiftPanel.SetActive(false);
         if(Application.loadedLevel == 2)

@@ -472,10 +472,10 @@ public class GameManager : MonoBehaviour {
 		}
 
 
-		//Chek Level count based on the diamond cunt
+		//Check the level count based on the diamond count
 		
-		if (totalDiamondsEarnedInSongs / 6 >= GameData.gameLevel) {
-			if (GameData.gameLevel < 25) {
+		if (totalDiamondsEarnedInSongs / Constants.DIAMONDS_PER_LEVEL >= GameData.gameLevel) {
+			if (GameData.gameLevel < Constants.TOTAL_LEVELS) {
 				// Level L unlocks songs 3L+1 to 3L+3. For example, moving past level 2 unlocks
 				// songs 7, 8 and 9.
 				for (int i = GameData.gameLevel*3+1; i <=( GameData.gameLevel*3+3); i++) {
@@ -507,10 +507,10 @@ public class GameManager : MonoBehaviour {
 				}
 
 			}
-			else if(GameData.gameLevel == 25)
+			else if(GameData.gameLevel == Constants.TOTAL_LEVELS)
 			{
 				GameData.gameLevel ++;
-				if(!MainDriver.Instance.questChecker.ACHIV_CLEAR_LEVEL_25 && GameData.gameLevel > 25) {
+				if(!MainDriver.Instance.questChecker.ACHIV_CLEAR_LEVEL_25 && GameData.gameLevel > Constants.TOTAL_LEVELS) {
 					PlayerPrefs.SetBool("ACHIEVEMENT_ID_CLEAR_LEVEL_25",true);
 					MainDriver.Instance.questChecker.UpdateQuestStatus();
 					MainDriver.Instance.PostAchievement("ACHIEVEMENT_ID_CLEAR_LEVEL_25");
@@ -531,13 +531,13 @@ public class GameManager : MonoBehaviour {
 		}
 
 		// Song 75 never offers Next, whatever the score.
-		if (GameData.currentSongIndex < 75) {
+		if (GameData.currentSongIndex < Constants.TOTAL_SONGS) {
 			// Next shows only after a three-diamond clear and when the following song's lock key
 			// reads false. Songs 1 and 2 always allow Next. A missing lock key counts as locked.
 			if(diamondEarnedCount == 3 && GameData.isLevelComplted){
 				string songKey = Utility.KeyForSongLock(GameData.currentSongIndex+1);
 				bool isChallenge = PlayerPrefs.GetBool(songKey, true);
-				if(GameData.currentSongIndex < 3) {
+				if(GameData.currentSongIndex < Constants.UNLOCKED_SONGS) {
 					isChallenge = false;
 				}
 				if(!isChallenge){
