@@ -259,25 +259,25 @@ public class CurrencyManager : MonoBehaviour {
 		MainDriver.Instance.gameSound.PlayButtonSound ();
 			
 		int notesNeeded = 100;
-        int dmndNeeded = 2;
+        int dmndGiven = 2;
 
         switch (id)
         {
             case 1:
                 notesNeeded = 100;
-                dmndNeeded = 2;
+                dmndGiven = 2;
                 break;
             case 2:
                 notesNeeded = 200;
-                dmndNeeded = 5;
+                dmndGiven = 5;
                 break;
             case 3:
                 notesNeeded = 400;
-                dmndNeeded = 10;
+                dmndGiven = 10;
                 break;
             case 4:
                 notesNeeded = 600;
-                dmndNeeded = 20;
+                dmndGiven = 20;
                 break;
         }
 
@@ -293,7 +293,7 @@ public class CurrencyManager : MonoBehaviour {
                 CancelInvoke("HideInfo");
             }
 
-            diamondPanelInfo.text = "+ "+ dmndNeeded;
+            diamondPanelInfo.text = "+ "+ dmndGiven;
             diamondPanelInfo.gameObject.SetActive(true);
             Invoke("HideInfo", 1f);
 
@@ -303,7 +303,7 @@ public class CurrencyManager : MonoBehaviour {
             notesCount.text = totalMusicNotes.ToString();
             notesStatusInside.text = notesCount.text;
 
-            totalDiamonds += dmndNeeded;
+            totalDiamonds += dmndGiven;
             PlayerPrefs.SetInt("DmndCnt", totalDiamonds);
             diamondCount.text = totalDiamonds.ToString();
             diamondStatusInside.text = diamondCount.text;

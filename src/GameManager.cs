@@ -536,11 +536,11 @@ public class GameManager : MonoBehaviour {
 			// reads false. Songs 1 and 2 always allow Next. A missing lock key counts as locked.
 			if(diamondEarnedCount == 3 && GameData.isLevelComplted){
 				string songKey = Utility.KeyForSongLock(GameData.currentSongIndex+1);
-				bool isChallenge = PlayerPrefs.GetBool(songKey, true);
+				bool isNextLocked = PlayerPrefs.GetBool(songKey, true);
 				if(GameData.currentSongIndex < Constants.UNLOCKED_SONGS) {
-					isChallenge = false;
+					isNextLocked = false;
 				}
-				if(!isChallenge){
+				if(!isNextLocked){
 					nextBtn.SetActive(true);
 					retryBtn.SetActive(false);
 				}

@@ -44,19 +44,19 @@ public class PianoTilesManager : MonoBehaviour
 
     private void SetTileScaleAndPositions()
     {
-        float tempWidth = Utility.GetWorldWidth();
+        float worldWidth = Utility.GetWorldWidth();
         // Eight tile widths span the screen. For example, world width 10 gives width 1.25 and tile
         // 0 centered at -5 + 0.625 = -4.375, with each next tile 1.25 further right.
-        Vector3 tileScale = new Vector3(tempWidth / 8, 1.6f, 1);
-        float tileStartPosX = -tempWidth / 2 + tileScale.x / 2;
+        Vector3 tileScale = new Vector3(worldWidth / 8, 1.6f, 1);
+        float tileStartPosX = -worldWidth / 2 + tileScale.x / 2;
         for (int i = 0; i < allTiles.Length; i++)
         {
             allTiles[i].transform.localScale = tileScale;
             allTiles[i].transform.localPosition = new Vector3(tileStartPosX + i * tileScale.x, initialY, 0);
             allTiles[i].GetComponent<PianoTile>().SetUp();
         }
-        leftWall.transform.position = new Vector3(-tempWidth / 2 - 0.25f, 0, 0);
-        rightWall.transform.position = new Vector3(tempWidth / 2 + 0.25f, 0, 0);
+        leftWall.transform.position = new Vector3(-worldWidth / 2 - 0.25f, 0, 0);
+        rightWall.transform.position = new Vector3(worldWidth / 2 + 0.25f, 0, 0);
     }
 
     void Update()
@@ -70,10 +70,10 @@ public class PianoTilesManager : MonoBehaviour
     /// </summary>
     private void MoveTile()
     {
-        List<int> numberTilesToBeMoved = GetIndexofTilesToBeMovedDown();
-        for (int i = 0; i < numberTilesToBeMoved.Count; i++)
+        List<int> tilesToBeMoved = GetIndexofTilesToBeMovedDown();
+        for (int i = 0; i < tilesToBeMoved.Count; i++)
         {
-            allTiles[numberTilesToBeMoved[i]].GetComponent<PianoTile>().MoveTileDown();
+            allTiles[tilesToBeMoved[i]].GetComponent<PianoTile>().MoveTileDown();
         }
         for (int j = downTiles.Count - 1; j >= 0; j--)
         {

@@ -46,18 +46,18 @@ public class SongsScrollView : MonoBehaviour {
 
 	void InitializeList()
 	{
-		float uihWidth = 1.6f;
+		float referenceRatio = 1.6f;
 		// Height over width, against a 1.6 reference. Ratios outside the three bands below keep
 		// the scaled size, e.g. 1.7 gives 850 x 212.5.
-		float deviceW = (float)Screen.height / (float)Screen.width;
-		float percenage = deviceW / uihWidth;
+		float deviceRatio = (float)Screen.height / (float)Screen.width;
+		float scale = deviceRatio / referenceRatio;
 
-		gridLayout.cellSize = new Vector2(800*percenage, 200*percenage);
-		if (deviceW >= 1.77f)
+		gridLayout.cellSize = new Vector2(800*scale, 200*scale);
+		if (deviceRatio >= 1.77f)
 			gridLayout.cellSize = new Vector2(726, 248);
-		else if (deviceW >= 1.45f && deviceW < 1.65f) //11 : 16 ratio
+		else if (deviceRatio >= 1.45f && deviceRatio < 1.65f) //11 : 16 ratio
 			gridLayout.cellSize = new Vector2(787, 269);
-		else if (deviceW >= 1.3f && deviceW < 1.4f)
+		else if (deviceRatio >= 1.3f && deviceRatio < 1.4f)
 			gridLayout.cellSize = new Vector2(832, 284);
 	
 		ClearOldElement ();

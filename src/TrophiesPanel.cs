@@ -28,8 +28,8 @@ public class TrophiesPanel : MonoBehaviour {
 	{
 		// Destroy is deferred to the end of the frame, so childCount and the child indexes stay
 		// stable through the loop.
-		int Count = gridLayout.transform.childCount;
-		for (int i = 0; i < Count; i++) {
+		int count = gridLayout.transform.childCount;
+		for (int i = 0; i < count; i++) {
 			Destroy (gridLayout.transform.GetChild (i).gameObject);
 		}
 	}
@@ -44,18 +44,18 @@ public class TrophiesPanel : MonoBehaviour {
 
 	void InitializeList()
 	{
-		float uihWidth = 1.6f;
-		float deviceW = (float)Screen.height / (float)Screen.width;
+		float referenceRatio = 1.6f;
+		float deviceRatio = (float)Screen.height / (float)Screen.width;
 		// Height over width, against a 1.6 reference. Ratios in the three bands below get fixed
 		// sizes, and others scale, e.g. 1.7 gives 811.75 x 277.3.
-		float percenage = deviceW / uihWidth;
+		float scale = deviceRatio / referenceRatio;
 
-		gridLayout.cellSize = new Vector2(764*percenage, 261*percenage);
-		if (deviceW >= 1.77f)
+		gridLayout.cellSize = new Vector2(764*scale, 261*scale);
+		if (deviceRatio >= 1.77f)
 			gridLayout.cellSize = new Vector2(726, 248);
-		else if (deviceW >= 1.45f && deviceW < 1.65f) //11 : 16 ratio
+		else if (deviceRatio >= 1.45f && deviceRatio < 1.65f) //11 : 16 ratio
 			gridLayout.cellSize = new Vector2(787, 269);
-		else if (deviceW >= 1.3f && deviceW < 1.4f)
+		else if (deviceRatio >= 1.3f && deviceRatio < 1.4f)
 			gridLayout.cellSize = new Vector2(832, 284);
 
 		ClearOldElement ();
